@@ -1,0 +1,14 @@
+namespace DjNameGenerator.Model {
+    /// <summary>
+    /// Orders favourites by name or by saved date, ascending or descending.
+    /// </summary>
+    public enum SortType {
+        NameAsc,
+
+        NameDesc,
+
+        DateAsc,
+
+        DateDesc
+    }
+}
