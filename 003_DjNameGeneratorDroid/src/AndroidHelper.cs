@@ -56,128 +56,128 @@ namespace DjNameGenerator.Droid
 
             switch (font)
             {
-                case Font.A:
-                    fontId = Resource.Font.A;
+                case Font.abnes:
+                    fontId = Resource.Font.abnes;
                     break;
-                case Font.B:
-                    fontId = Resource.Font.B;
+                case Font.AIRBORNE_GP:
+                    fontId = Resource.Font.AIRBORNE_GP;
                     break;
-                case Font.C:
-                    fontId = Resource.Font.C;
+                case Font.alexisv3:
+                    fontId = Resource.Font.alexisv3;
                     break;
-                case Font.D:
-                    fontId = Resource.Font.D;
+                case Font.ASTERA_v2:
+                    fontId = Resource.Font.ASTERA_v2;
                     break;
-                case Font.E:
-                    fontId = Resource.Font.E;
+                case Font.critical_mass_ldr:
+                    fontId = Resource.Font.critical_mass_ldr;
                     break;
-                case Font.F:
-                    fontId = Resource.Font.F;
+                case Font.Dark_Future_Italic:
+                    fontId = Resource.Font.Dark_Future_Italic;
                     break;
-                case Font.G:
-                    fontId = Resource.Font.G;
+                case Font.DIMITRI:
+                    fontId = Resource.Font.DIMITRI;
                     break;
-                case Font.H:
-                    fontId = Resource.Font.H;
+                case Font.elasis_rg:
+                    fontId = Resource.Font.elasis_rg;
                     break;
-                case Font.I:
-                    fontId = Resource.Font.I;
+                case Font.Enixe:
+                    fontId = Resource.Font.Enixe;
                     break;
-                case Font.J:
-                    fontId = Resource.Font.J;
+                case Font.Equalize:
+                    fontId = Resource.Font.Equalize;
                     break;
-                case Font.K:
-                    fontId = Resource.Font.K;
+                case Font.ethnocentric_rg:
+                    fontId = Resource.Font.ethnocentric_rg;
                     break;
-                case Font.L:
-                    fontId = Resource.Font.L;
+                case Font.Even_Stevens:
+                    fontId = Resource.Font.Even_Stevens;
                     break;
-                case Font.M:
-                    fontId = Resource.Font.M;
+                case Font.Expanse:
+                    fontId = Resource.Font.Expanse;
                     break;
-                case Font.N:
-                    fontId = Resource.Font.N;
+                case Font.Freedom_10eM:
+                    fontId = Resource.Font.Freedom_10eM;
                     break;
-                case Font.O:
-                    fontId = Resource.Font.O;
+                case Font.Granite_Bgvl:
+                    fontId = Resource.Font.Granite_Bgvl;
                     break;
-                case Font.P:
-                    fontId = Resource.Font.P;
+                case Font.Hard_Sports:
+                    fontId = Resource.Font.Hard_Sports;
                     break;
-                case Font.Q:
-                    fontId = Resource.Font.Q;
+                case Font.Inversionz:
+                    fontId = Resource.Font.Inversionz;
                     break;
-                case Font.R:
-                    fontId = Resource.Font.R;
+                case Font.KrunchBold_OKn6:
+                    fontId = Resource.Font.KrunchBold_OKn6;
                     break;
-                case Font.S:
-                    fontId = Resource.Font.S;
+                case Font.KrunchBoldItalic_Zzw3:
+                    fontId = Resource.Font.KrunchBoldItalic_Zzw3;
                     break;
-                case Font.T:
-                    fontId = Resource.Font.T;
+                case Font.Minbus_A352:
+                    fontId = Resource.Font.Minbus_A352;
                     break;
-                case Font.U:
-                    fontId = Resource.Font.U;
+                case Font.MoonhouseIy_E5M:
+                    fontId = Resource.Font.MoonhouseIy_E5M;
                     break;
-                case Font.V:
-                    fontId = Resource.Font.V;
+                case Font.Neon_Future:
+                    fontId = Resource.Font.Neon_Future;
                     break;
-                case Font.W:
-                    fontId = Resource.Font.W;
+                case Font.Nero:
+                    fontId = Resource.Font.Nero;
                     break;
-                case Font.X:
-                    fontId = Resource.Font.X;
+                case Font.NEW_DROP_ERA:
+                    fontId = Resource.Font.NEW_DROP_ERA;
                     break;
-                case Font.Y:
-                    fontId = Resource.Font.Y;
+                case Font.Oleto_DEMO:
+                    fontId = Resource.Font.Oleto_DEMO;
                     break;
-                case Font.Z:
-                    fontId = Resource.Font.Z;
+                case Font.Positive_System:
+                    fontId = Resource.Font.Positive_System;
                     break;
-                case Font.AA:
-                    fontId = Resource.Font.AA;
+                case Font.Potra:
+                    fontId = Resource.Font.Potra;
                     break;
-                case Font.AB:
-                    fontId = Resource.Font.AB;
+                case Font.RoadTest:
+                    fontId = Resource.Font.RoadTest;
                     break;
-                case Font.AC:
-                    fontId = Resource.Font.AC;
+                case Font.seadog2015:
+                    fontId = Resource.Font.seadog2015;
                     break;
-                case Font.AD:
-                    fontId = Resource.Font.AD;
+                case Font.SLANT:
+                    fontId = Resource.Font.SLANT;
                     break;
-                case Font.AE:
-                    fontId = Resource.Font.AE;
+                case Font.SoundWave_GOK7a:
+                    fontId = Resource.Font.SoundWave_GOK7a;
                     break;
-                case Font.AF:
-                    fontId = Resource.Font.AF;
+                case Font.SoundWaveItalic_z8931:
+                    fontId = Resource.Font.SoundWaveItalic_z8931;
                     break;
-                case Font.AG:
-                    fontId = Resource.Font.AG;
+                case Font.Stereofunk:
+                    fontId = Resource.Font.Stereofunk;
                     break;
-                case Font.AH:
-                    fontId = Resource.Font.AH;
+                case Font.stoNe:
+                    fontId = Resource.Font.stoNe;
                     break;
-                case Font.AI:
-                    fontId = Resource.Font.AI;
+                case Font.techno_hideo:
+                    fontId = Resource.Font.techno_hideo;
                     break;
-                case Font.AJ:
-                    fontId = Resource.Font.AJ;
+                case Font.telemarines1:
+                    fontId = Resource.Font.telemarines1;
                     break;
-                case Font.AK:
-                    fontId = Resource.Font.AK;
+                case Font.TESLA:
+                    fontId = Resource.Font.TESLA;
                     break;
-                case Font.AL:
-                    fontId = Resource.Font.AL;
+                case Font.TrenchThin_aZ1J:
+                    fontId = Resource.Font.TrenchThin_aZ1J;
                     break;
-                case Font.AM:
-                    fontId = Resource.Font.AM;
+                case Font.Vermin_Vibes:
+                    fontId = Resource.Font.Vermin_Vibes;
                     break;
-                case Font.AN:
-                    fontId = Resource.Font.AN;
+                case Font.VIPESI:
+                    fontId = Resource.Font.VIPESI;
                     break;
-                case Font.AO:
-                    fontId = Resource.Font.AO;
+                case Font.zeroprime:
+                    fontId = Resource.Font.zeroprime;
                     break;
                 default:
                     fontId = Resource.Font.Special;

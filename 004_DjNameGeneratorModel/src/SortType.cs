@@ -3,12 +3,12 @@ namespace DjNameGenerator.Model {
     /// Orders favourites by name or by saved date, ascending or descending.
     /// </summary>
     public enum SortType {
-        NameAsc,
+        NameAscending,
 
-        NameDesc,
+        NameDescending,
 
-        DateAsc,
+        DateAscending,
 
-        DateDesc
+        DateDescending
     }
 }

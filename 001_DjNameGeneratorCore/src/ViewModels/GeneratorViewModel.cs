@@ -83,9 +83,8 @@ public class GeneratorViewModel : BaseViewModel
                 .Select(x => x.Font)
                 .ToList();
 
-            // AddRange adds to the list and does not replace it, so every reload appends the
-            // repository contents again.
-            favorites.AddRange(await _favoriteRepository.GetAll());
+            // Replaces the list, so a reload holds the repository contents once.
+            favorites = await _favoriteRepository.GetAll();
 
             // Names already in favourites are dropped, the rest are shuffled by random Guid keys,
             // and each one is given a font once, here.

@@ -30,10 +30,10 @@ public class SettingsViewModel : BaseViewModel
                                                                           case Setting.Fonts:
                                                                               await NavigationService.Navigate<FontsViewModel>();
                                                                               break;
-                                                                          // Market has no entry in Settings, so this case runs
+                                                                          // RateApp has no entry in Settings, so this case runs
                                                                           // only if an item with that value is supplied from
                                                                           // somewhere else.
-                                                                          case Setting.Market:
+                                                                          case Setting.RateApp:
                                                                               helperService.ShowMarket();
                                                                               break;
                                                                           case Setting.PrivacyPolicy:

@@ -56,12 +56,13 @@ namespace DjNameGenerator.Droid.Common
         }
 
         /// <summary>
-        /// Any destroyed activity clears the reference, even if another activity is current; a show
-        /// before the next start or resume gets null.
+        /// Clears the reference only when the destroyed activity is the current one; Android destroys
+        /// a leaving activity after the next one has resumed.
         /// </summary>
         public void OnActivityDestroyed(Activity activity)
         {
-            this.currentActivity = null;
+            if (this.currentActivity == activity)
+                this.currentActivity = null;
         }
 
         public void OnActivityResumed(Activity activity)

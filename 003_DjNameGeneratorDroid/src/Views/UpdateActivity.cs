@@ -7,7 +7,6 @@ using AndroidX.AppCompat.App;
 using CheeseBind;
 using Xamarin.Google.Android.Play.Core;
 using DjNameGenerator.Core.ViewModels;
-using DjNameGenerator.Core.ViewModels.Base;
 using System.Threading.Tasks;
 using Xamarin.Google.Android.Play.Core.AppUpdate;
 using Android.Util;
