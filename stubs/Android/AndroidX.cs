@@ -138,7 +138,7 @@ namespace AndroidX.AppCompat.App
             SupportActionBar = new ActionBar();
         }
 
-        /// <summary>Views of the activity found in its content view.</summary>
+        /// <summary>The fragments go with their activity.</summary>
         protected override void OnDestroy()
         {
             base.OnDestroy();

@@ -64,13 +64,14 @@ namespace Android.App
         public MenuInflater MenuInflater => new(this);
         public View ContentView => contentView;
 
-        protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
-        protected virtual void OnResume() { }
-        protected virtual void OnPause() { }
-        protected virtual void OnStop() { }
-        protected virtual void OnDestroy() { }
-        protected virtual void OnSaveInstanceState(Bundle outState) { }
+        // As on Android, the application's lifecycle callbacks hear of each step from the base method.
+        protected virtual void OnCreate(Bundle savedInstanceState) => AndroidHost.Application.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
+        protected virtual void OnStart() => AndroidHost.Application.Dispatch(c => c.OnActivityStarted(this));
+        protected virtual void OnResume() => AndroidHost.Application.Dispatch(c => c.OnActivityResumed(this));
+        protected virtual void OnPause() => AndroidHost.Application.Dispatch(c => c.OnActivityPaused(this));
+        protected virtual void OnStop() => AndroidHost.Application.Dispatch(c => c.OnActivityStopped(this));
+        protected virtual void OnDestroy() => AndroidHost.Application.Dispatch(c => c.OnActivityDestroyed(this));
+        protected virtual void OnSaveInstanceState(Bundle outState) => AndroidHost.Application.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnBackPressed() => Finish();
@@ -99,16 +100,11 @@ namespace Android.App
 
         public void StartActivityForResult(Intent intent, int requestCode) => StartActivity(intent);
 
-        internal void PerformCreate(Bundle bundle)
-        {
-            OnCreate(bundle);
-            AndroidHost.Application.Dispatch(c => c.OnActivityCreated(this, bundle));
-        }
+        internal void PerformCreate(Bundle bundle) => OnCreate(bundle);
 
         internal void PerformStart()
         {
             OnStart();
-            AndroidHost.Application.Dispatch(c => c.OnActivityStarted(this));
             AndroidHost.Started(true);
         }
 
@@ -116,34 +112,23 @@ namespace Android.App
         {
             OnResume();
             IsResumed = true;
-            AndroidHost.Application.Dispatch(c => c.OnActivityResumed(this));
         }
 
         internal void PerformPause()
         {
             OnPause();
             IsResumed = false;
-            AndroidHost.Application.Dispatch(c => c.OnActivityPaused(this));
         }
 
-        internal void PerformSaveInstanceState(Bundle outState)
-        {
-            OnSaveInstanceState(outState);
-            AndroidHost.Application.Dispatch(c => c.OnActivitySaveInstanceState(this, outState));
-        }
+        internal void PerformSaveInstanceState(Bundle outState) => OnSaveInstanceState(outState);
 
         internal void PerformStop()
         {
             OnStop();
-            AndroidHost.Application.Dispatch(c => c.OnActivityStopped(this));
             AndroidHost.Started(false);
         }
 
-        internal void PerformDestroy()
-        {
-            OnDestroy();
-            AndroidHost.Application.Dispatch(c => c.OnActivityDestroyed(this));
-        }
+        internal void PerformDestroy() => OnDestroy();
     }
 
     /// <summary>A dialog on the device screen, owned by the activity it was built on.</summary>

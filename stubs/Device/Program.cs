@@ -129,7 +129,7 @@ static class Screen
             PrintView(top.ContentView, 1, null);
             foreach (var dialog in AndroidHost.Dialogs.Where(d => d.Context == top).OfType<AlertDialog>())
             {
-                Console.WriteLine($"  dialog: {dialog.Title} | {dialog.Message?.Trim()}");
+                Console.WriteLine($"  dialog: {dialog.Title}" + (string.IsNullOrWhiteSpace(dialog.Message) ? "" : $" | {dialog.Message.Trim()}"));
                 for (var i = 0; i < dialog.Items.Length; i++)
                     Console.WriteLine($"    {i + 1}. [{(dialog.CheckedItems[i] ? "x" : " ")}] {dialog.Items[i]}");
                 Console.WriteLine("    buttons: " + string.Join(", ", dialog.Buttons.Select(b => b.Text)));
@@ -141,6 +141,8 @@ static class Screen
         if (AndroidHost.ClipboardText != null) Console.WriteLine("  clipboard: " + AndroidHost.ClipboardText);
         foreach (var e in AndroidHost.Events) Console.WriteLine("  " + e);
         AndroidHost.Events.Clear();
+        // A blank line ends each screen.
+        Console.WriteLine();
         Console.Out.Flush();
     }
 

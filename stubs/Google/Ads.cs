@@ -111,7 +111,8 @@ namespace Android.Gms.Ads
 
     public class AdView : FrameLayout
     {
-        public AdView(Context context) : base(context) { }
+        /// <summary>Hidden until an ad fills it; the app's listener shows it.</summary>
+        public AdView(Context context) : base(context) => Visibility = Views.ViewStates.Gone;
 
         public string AdUnitId { get; set; }
         public AdSize AdSize { get; set; }
@@ -129,7 +130,7 @@ namespace Android.Gms.Ads
                     return;
                 }
                 Util.Log.Info("Ads", $"banner loaded ({AdSize})");
-                AndroidHost.Events.Add("ad shown: banner");
+                if (ChildCount == 0) AddView(new TextView(Context) { Text = "banner ad" });
                 AdListener?.OnAdLoaded();
             });
         }

@@ -22,12 +22,16 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 {
     public static class MvxBinder
     {
-        /// <summary>Binds every view of the tree that has an MvxBind attribute to the data context.</summary>
+        /// <summary>
+        /// Binds every view of the tree that has an MvxBind attribute to the data context; the items
+        /// of a list are bound to their own item.
+        /// </summary>
         public static void Bind(View view, object dataContext)
         {
             if (view.LayoutAttributes.TryGetValue("MvxBind", out var spec))
                 foreach (var description in spec.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
                     BindOne(view, description, dataContext);
+            if (view is IMvxItemsView) return;
             foreach (var child in view.Children.ToList()) Bind(child, dataContext);
         }
 
