@@ -47,6 +47,8 @@ static class Commands
         var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         var argument = line.Contains(' ') ? line[(line.IndexOf(' ') + 1)..] : null;
         var top = AndroidHost.Top;
+        // A dialog is modal: the screen under it takes no touches.
+        if (words[0] is "tap" or "type" or "menu" or "search" && AndroidHost.Dialogs.Any(d => d.Context == top)) return "a dialog is open";
         switch (words[0])
         {
             case "tap" when words.Length >= 2 && int.TryParse(words.ElementAtOrDefault(2)?.Split(' ')[0], out var n):
