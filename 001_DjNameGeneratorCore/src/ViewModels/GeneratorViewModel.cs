@@ -98,6 +98,7 @@ public class GeneratorViewModel : BaseViewModel
                 // favourite.
                 Result = allNames.First();
                 generatedNames.Add(Result);
+                index = generatedNames.Count - 1;
         });
     }
 

@@ -130,16 +130,18 @@ public class JobTests
     }
 
     [Fact]
-    public void Fonts_left_enabled_are_saved_on_close_and_the_generator_draws_only_those()
+    public void Fonts_left_enabled_are_saved_on_close_and_the_generator_reloads_with_only_those()
     {
         using var phone = AtMain();
+        var before = Name(phone.Screen);
         phone.Do("menu action_settings");
         phone.Do("tap recyclerView 1");
         for (var i = 2; i <= 41; i++) phone.Do($"tap recyclerView {i} fontCheckBox");
         Assert.Contains("#fontCheckBox CheckBox [ ] \"Font 41\"", phone.Screen);
         phone.Do("back");
         Assert.Equal(new[] { Font.abnes }, SettingsService.Fonts.Where(f => f.IsEnabled).Select(f => f.Font));
-        phone.Do("menu action_generator");
+        Assert.Contains("font=abnes", phone.Do("menu action_generator"));
+        Assert.Equal(before, Name(phone.Do("tap backImageView")));
         for (var i = 0; i < 3; i++) Assert.Contains("font=abnes", phone.Do("tap drawImageView"));
     }
 
