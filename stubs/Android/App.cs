@@ -57,7 +57,6 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public bool IsFinishing { get; internal set; }
-        public bool IsResumed { get; private set; }
         public string Title { get; set; }
         public Application Application => AndroidHost.Application;
         public LayoutInflater LayoutInflater => layoutInflater ??= new LayoutInflater(this);
@@ -108,17 +107,9 @@ namespace Android.App
             AndroidHost.Started(true);
         }
 
-        internal void PerformResume()
-        {
-            OnResume();
-            IsResumed = true;
-        }
+        internal void PerformResume() => OnResume();
 
-        internal void PerformPause()
-        {
-            OnPause();
-            IsResumed = false;
-        }
+        internal void PerformPause() => OnPause();
 
         internal void PerformSaveInstanceState(Bundle outState) => OnSaveInstanceState(outState);
 
@@ -152,7 +143,6 @@ namespace Android.Content
         public string PackageName => AndroidHost.PackageName;
         public PackageManager PackageManager => new();
         public Resources Resources => new();
-        public Context ApplicationContext => AndroidHost.Application;
 
         public string GetString(int resId) => AndroidHost.GetValue(resId);
 

@@ -29,7 +29,7 @@ namespace Android.App
         public static List<string> Events { get; } = new();
         public static List<Dialog> Dialogs { get; } = new();
         public static string ClipboardText { get; set; }
-        public static object Snackbar { get; set; }
+        public static Google.Android.Material.Snackbar.Snackbar Snackbar { get; set; }
 
         public static string BaseFolder => AppContext.BaseDirectory;
         static XDocument Manifest => manifest ??= XDocument.Load(Path.Combine(BaseFolder, "AndroidManifest.xml"));

@@ -72,7 +72,11 @@ namespace Android.Views
         public ViewPropertyAnimator Animate() => new(this);
         public void SetBackgroundResource(int resid) => BackgroundResource = resid;
         public void SetBackgroundColor(Color color) => BackgroundColor = color;
-        public void StartAnimation(Animation animation) => Animation = animation;
+        public void StartAnimation(Animation animation)
+        {
+            Animation = animation;
+            animation.Started = true;
+        }
         public void ClearAnimation() => Animation = null;
         public bool RequestFocus() => true;
 
@@ -281,7 +285,7 @@ namespace Android.Views.Animations
     public class Animation : Java.Lang.Object
     {
         public int ResourceId { get; init; }
-        public bool Started { get; private set; }
+        public bool Started { get; internal set; }
         public void Reset() => Started = false;
     }
 
