@@ -65,6 +65,8 @@ public class ViewModelTests
         TestApp.Until(() => vm.Result != before);
 
         vm.PrevCommand.Execute();
+        Assert.Same(before, vm.Result);
+        vm.PrevCommand.Execute();
         Assert.Same(first, vm.Result);
         Assert.Equal("ic_heart_2", vm.FavoriteIcon);
         vm.FavoriteCommand.Execute();
