@@ -190,10 +190,10 @@ namespace Android.App
         {
             Run(() =>
             {
+                Top?.PerformPause();
                 foreach (var activity in Stack.AsEnumerable().Reverse().ToList())
                 {
                     Stack.Remove(activity);
-                    if (activity == Top) activity.PerformPause();
                     activity.PerformStop();
                     activity.PerformDestroy();
                 }
