@@ -140,7 +140,7 @@ namespace DjNameGenerator.Core.ViewModels
 
         /// <summary>
         /// A null or empty search shows every favourite; otherwise the match is a case-insensitive
-        /// substring, for example "dj" matches "DJ Nova".
+        /// substring, for example "dj" matches "DJ Nova". Either way the list keeps the stored sort.
         /// </summary>
         public void Search(string value)
         {
@@ -154,7 +154,7 @@ namespace DjNameGenerator.Core.ViewModels
             else
                 set = allFavorites.Where(x => x.Name.ToLower().Contains(value.ToLower()));
 
-            Favorites = new MvxObservableCollection<FavoriteModel>(set);
+            SortNames(set.ToList());
         }
 
         /// <summary>
@@ -181,8 +181,8 @@ namespace DjNameGenerator.Core.ViewModels
                 SortNames(set);
             }, () =>
             {
-                // Cancelling puts back the default option list that was built on construction.
-                sortOptions = defaultSortOptions;
+                // The popup ticks the options in place, so cancelling ticks the stored sort type again.
+                sortOptions.ForEach(x => x.IsSelected = x.Value == (int)SettingsService.SelectedSortType);
             });
         }
 
@@ -231,6 +231,7 @@ namespace DjNameGenerator.Core.ViewModels
         private IMvxCommand _addCommand;
         public IMvxCommand AddCommand => _addCommand ?? (_addCommand = new MvxCommand(() =>
         {
+            FavoriteItemToEdit = null;
             SelectedFont = Fonts.FirstOrDefault();
             Name = string.Empty;
             IsAddOrEditPanelVisible = true;

@@ -100,14 +100,25 @@ public class JobTests
         phone.Do("type nameEditText DJ Beta");
         Assert.Contains("toast: Name has been updated.", phone.Do("tap saveButton"));
         Assert.DoesNotContain("DJ Alpha", phone.Screen);
+        phone.Do("tap addButton");
+        phone.Do("type nameEditText DJ Moss");
+        Assert.Contains("toast: Name has been added.", phone.Do("tap saveButton"));
+        Assert.Contains("\"DJ Beta\"", phone.Screen);
 
-        Assert.DoesNotContain("DJ Beta", phone.Do("search zed"));
-        phone.Do("search ");
+        // Name [Z-A]: Zed, Moss, Beta; newest first would be Moss, Beta, Zed.
+        bool SortedZtoA(string screen) => screen.IndexOf("DJ Zed") < screen.IndexOf("DJ Moss") && screen.IndexOf("DJ Moss") < screen.IndexOf("DJ Beta");
         phone.Do("menu menu_sort");
         phone.Do("dialog 2");
-        var sorted = phone.Do("dialog OK");
-        Assert.True(sorted.IndexOf("DJ Zed") < sorted.IndexOf("DJ Beta"));
+        Assert.True(SortedZtoA(phone.Do("dialog OK")));
         Assert.Equal(SortType.NameDescending, SettingsService.SelectedSortType);
+        phone.Do("menu menu_sort");
+        phone.Do("dialog 1");
+        phone.Do("dialog Cancel");
+        Assert.Contains("2. [x] Name [Z-A]", phone.Do("menu menu_sort"));
+        phone.Do("dialog Cancel");
+
+        Assert.DoesNotContain("DJ Beta", phone.Do("search zed"));
+        Assert.True(SortedZtoA(phone.Do("search ")));
 
         Assert.Contains("clipboard: DJ Zed", phone.Do("tap recyclerView 1 copyImageView"));
         Assert.Contains("snackbar: Deleted: DJ Zed [Undo]", phone.Do("tap recyclerView 1 deleteImageView"));
