@@ -93,6 +93,7 @@ namespace DjNameGenerator.Core.ViewModels
                 deletedFavorite = element;
 
                 Favorites.Remove(element);
+                allFavorites.Remove(element);
 
                 // No results
                 IsNoResults = Favorites.Count == 0;

@@ -94,10 +94,17 @@ public class GeneratorViewModel : BaseViewModel
                 .Select(x => new NameModel(x, GetRandomFont()))
                 .ToList();
                 
-                // First throws if the list is empty, for instance when every name is already a
-                // favourite.
+                // An empty pool, for instance when every name is already a favourite, leaves the
+                // screen as it is.
+                if (!allNames.Any())
+                {
+                    ShowToast("No more names");
+                    return;
+                }
+
                 Result = allNames.First();
                 generatedNames.Add(Result);
+                allNames.Remove(Result);
                 index = generatedNames.Count - 1;
         });
     }
@@ -241,7 +248,7 @@ public class GeneratorViewModel : BaseViewModel
 
                     case "CopyCommand":
 
-                        if (!helperService.CopyText(Result.Name)) break;
+                        if (Result == null || !helperService.CopyText(Result.Name)) break;
                         ShowToast("Name copied to clipboard");
 
                         break;

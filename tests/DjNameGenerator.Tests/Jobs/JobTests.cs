@@ -123,6 +123,7 @@ public class JobTests
         Assert.Contains("clipboard: DJ Zed", phone.Do("tap recyclerView 1 copyImageView"));
         Assert.Contains("snackbar: Deleted: DJ Zed [Undo]", phone.Do("tap recyclerView 1 deleteImageView"));
         Assert.DoesNotContain("\"DJ Zed\"", phone.Screen);
+        Assert.DoesNotContain("\"DJ Zed\"", phone.Do("search dj"));
         Assert.Contains("\"DJ Zed\"", phone.Do("snackbar"));
     }
 
