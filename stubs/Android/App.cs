@@ -143,6 +143,7 @@ namespace Android.Content
         public string PackageName => AndroidHost.PackageName;
         public PackageManager PackageManager => new();
         public Resources Resources => new();
+        public Java.IO.File FilesDir => new(AndroidHost.FilesFolder);
 
         public string GetString(int resId) => AndroidHost.GetValue(resId);
 

@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Java interop: Java.Lang objects with handles, and the JNI bridge by
-// which the host calls a Java method that a managed class overrides through [Register].
+// Stand-in for Mono.Android's Java interop: Java.Lang objects with handles, Java.IO.File paths, and the
+// JNI bridge by which the host calls a Java method that a managed class overrides through [Register].
 using System.Reflection;
 using Android.Runtime;
 
@@ -117,5 +117,15 @@ namespace Android.Runtime
             }
             return false;
         }
+    }
+}
+
+namespace Java.IO
+{
+    public class File : Java.Lang.Object
+    {
+        public File(string path) => AbsolutePath = System.IO.Path.GetFullPath(path);
+
+        public string AbsolutePath { get; }
     }
 }

@@ -102,9 +102,9 @@ namespace DjNameGenerator.Droid.Common
                 return;
             }
 
-            // Required or Obtained after dismissal is taken as consent for personalised ads; any
-            // other status gives non-personalised.
-            if (GetConsentInformation(_context).ConsentStatus is ConsentInformationConsentStatus.Required or ConsentInformationConsentStatus.Obtained)
+            // Obtained after dismissal is taken as consent for personalised ads; any other status,
+            // including a Required that the form left unanswered, gives non-personalised.
+            if (GetConsentInformation(_context).ConsentStatus is ConsentInformationConsentStatus.Obtained)
                 SettingsService.Npa = "0";
             else
                 SettingsService.Npa = "1";

@@ -11,6 +11,6 @@ namespace DjNameGenerator.Droid.Services
         /// <summary>
         /// Opened on first access and then reused. Passing true stores DateTime values as ticks.
         /// </summary>
-        public SQLiteAsyncConnection Connection => _connection ??= new SQLiteAsyncConnection("/data/user/0/com.quateria.djnamegenerator/files/djnames.sqlite", true);
+        public SQLiteAsyncConnection Connection => _connection ??= new SQLiteAsyncConnection(System.IO.Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, "djnames.sqlite"), true);
     }
 }

@@ -117,7 +117,7 @@ namespace DjNameGenerator.Droid.Services
             }
             catch (ActivityNotFoundException ex)
             {
-                _logger.LogError(TAG, ex.Message);
+                _logger.LogError(ex, "");
                 // Shown only when no app can handle the intent.
                 Toast.MakeText(Context, Context.GetString(Resource.String.no_email_clients), ToastLength.Short).Show();
             }

@@ -65,6 +65,7 @@ namespace DjNameGenerator.Droid.Views
             catch (Exception ex)
             {
                 Android.Util.Log.Error(TAG, ex.Message);
+                Conitinue();
             }
         }
 
