@@ -24,7 +24,7 @@ namespace DjNameGenerator.Model {
 
         private readonly IMvxMessenger _messenger;
         private IMvxCommand _copyCommand;
-        private IMvxCommand _nextCommand;
+        private IMvxCommand _deleteCommand;
         private IMvxCommand _editCommand;
 
         #endregion
@@ -47,10 +47,10 @@ namespace DjNameGenerator.Model {
             }));
         
         /// <summary>
-        /// Backed by _nextCommand; each command is created once on first access and then reused.
+        /// Each command is created once on first access and then reused.
         /// </summary>
-        public IMvxCommand DeleteCommand => _nextCommand ?? (
-            _nextCommand = new MvxCommand(() => {
+        public IMvxCommand DeleteCommand => _deleteCommand ?? (
+            _deleteCommand = new MvxCommand(() => {
                 _messenger.Publish(new RemoveFromFavoritesMessage(this));
             }));
         

@@ -24,12 +24,12 @@ namespace DjNameGenerator.Droid.Common
 
             // The cast requires an Activity context; any other Context throws
             // InvalidCastException.
-            View inflate = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.custom_toast, (ViewGroup)((Activity)context).FindViewById(Resource.Id.custom_toast_container));
-            ((TextView)inflate.FindViewById(Resource.Id.text)).Text = message;
+            View toastView = ((Activity)context).LayoutInflater.Inflate(Resource.Layout.custom_toast, (ViewGroup)((Activity)context).FindViewById(Resource.Id.custom_toast_container));
+            ((TextView)toastView.FindViewById(Resource.Id.text)).Text = message;
             var toast = new Toast(context)
             {
                 Duration = toastLength,
-                View = inflate
+                View = toastView
             };
 
             toast.Show();

@@ -36,7 +36,7 @@ namespace DjNameGenerator.Droid.Views
             // whatever the update result.
             if (requestCode == 1155)
             {
-                Conitinue();
+                Continue();
             }
         }
 
@@ -65,7 +65,7 @@ namespace DjNameGenerator.Droid.Views
             catch (Exception ex)
             {
                 Android.Util.Log.Error(TAG, ex.Message);
-                Conitinue();
+                Continue();
             }
         }
 
@@ -94,7 +94,7 @@ namespace DjNameGenerator.Droid.Views
             ViewModel.Continue();
         }
 
-        private void Conitinue()
+        private void Continue()
         {
             // When no fetch starts, it waits 2 seconds and then tries to show any ad already held
             // before continuing.
@@ -136,7 +136,7 @@ namespace DjNameGenerator.Droid.Views
                 }
                 else
                 {
-                    Conitinue();
+                    Continue();
                 }
             }
         }
@@ -149,7 +149,7 @@ namespace DjNameGenerator.Droid.Views
         public void OnFailure(Java.Lang.Exception p0)
         {
             Log.Error(nameof(UpdateActivity), p0.Message);
-            Conitinue();
+            Continue();
         }
         #endregion
     }
