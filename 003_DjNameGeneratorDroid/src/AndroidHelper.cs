@@ -20,14 +20,12 @@ namespace DjNameGenerator.Droid
         /// </summary>
         public static void SetColorFilter(Android.Graphics.Drawables.Drawable drawable, Android.Graphics.Color color)
         {
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
             {
-                drawable?.SetColorFilter(new BlendModeColorFilter(color, BlendMode.SrcAtop));
                 drawable?.SetColorFilter(new BlendModeColorFilter(color, BlendMode.SrcAtop));
             }
             else
             {
-                drawable?.SetColorFilter(color, PorterDuff.Mode.SrcAtop);
                 drawable?.SetColorFilter(color, PorterDuff.Mode.SrcAtop);
             }
         }
