@@ -12,7 +12,7 @@ namespace DjNameGenerator.DataAccess
 
                 // The resource name is built from the namespace and the Json folder, so a misspelt
                 // filename returns no stream and falls to the catch.
-                using (StreamReader sr = new StreamReader(IntrospectionExtensions.GetTypeInfo(typeof(DataLoader)).Assembly.GetManifestResourceStream("DjNameGenerator.DataAccess.Json." + filename + ".json")))
+                using (StreamReader sr = new StreamReader(typeof(DataLoader).GetTypeInfo().Assembly.GetManifestResourceStream("DjNameGenerator.DataAccess.Json." + filename + ".json")))
                 {
                     jsonStr = sr.ReadToEnd();
                 }

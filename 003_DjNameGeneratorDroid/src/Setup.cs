@@ -37,12 +37,11 @@ namespace DjNameGenerator.Droid
         {
             get
             {
-                var p1 = new List<Assembly>(base.AndroidViewAssemblies)
+                return new List<Assembly>(base.AndroidViewAssemblies)
                 {
                     typeof(MvxRecyclerView).Assembly,
                     typeof(MvxAppCompatRadioGroup).Assembly
                 };
-                return p1;
             }
         }
 

@@ -148,10 +148,7 @@ namespace DjNameGenerator.Core.ViewModels
             IEnumerable<FavoriteModel> set;
 
             if (string.IsNullOrEmpty(value))
-            {
-                IEnumerable<FavoriteModel> favorites = allFavorites;
-                set = favorites;
-            }
+                set = allFavorites;
             else
                 set = allFavorites.Where(x => x.Name.ToLower().Contains(value.ToLower()));
 

@@ -112,7 +112,7 @@ public class GeneratorViewModel : BaseViewModel
     private Font? GetRandomFont()
     {
         // Gives null when no font is enabled, so the view has to handle a name with no font.
-        return enabledFonts.Any() ? (Font?)enabledFonts[random.Next(0, enabledFonts.Count)] : null;
+        return enabledFonts.Any() ? enabledFonts[random.Next(0, enabledFonts.Count)] : null;
     }
 
     #region NextCommand

@@ -55,8 +55,7 @@ namespace DjNameGenerator.Droid.Services
                 try
                 {
                     // Any failure, including having no current activity, falls back to "1.0.0".
-                    var result = Context.PackageManager.GetPackageInfo(Context.PackageName, 0).VersionName;
-                    return result;
+                    return Context.PackageManager.GetPackageInfo(Context.PackageName, 0).VersionName;
                 }
                 catch
                 {
@@ -149,10 +148,10 @@ namespace DjNameGenerator.Droid.Services
             _logger.LogTrace(TAG + ".ShowWebsite");
             try
             {
-                var x = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
-                x.AddFlags(ActivityFlags.NewTask);
+                var websiteIntent = new Intent(Intent.ActionView, Android.Net.Uri.Parse(url));
+                websiteIntent.AddFlags(ActivityFlags.NewTask);
 
-                Context.StartActivityForResult(x, 0);
+                Context.StartActivityForResult(websiteIntent, 0);
             }
             catch (System.Exception ex)
             {

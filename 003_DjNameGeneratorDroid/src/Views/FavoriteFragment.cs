@@ -84,11 +84,11 @@ namespace DjNameGenerator.Droid.Views
                 {
                     if (value)
                     {
-                        ((AndroidX.Activity.ComponentActivity)RequireActivity()).AddMenuProvider(this);
+                        RequireActivity().AddMenuProvider(this);
                     }
                     else
                     {
-                        ((AndroidX.Activity.ComponentActivity)RequireActivity()).RemoveMenuProvider(this);
+                        RequireActivity().RemoveMenuProvider(this);
                     }
                 }
             }
